@@ -1,0 +1,17 @@
+namespace Properties {
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "11.0.0.0")]
+    internal sealed class AppSettings : global::System.Configuration.ApplicationSettingsBase {
+        
+        /// <summary>
+        /// Synchronized wraps the settings instance so that property access is serialised across
+        /// threads; every caller shares this one instance.
+        /// </summary>
+        private static AppSettings defaultInstance = ((AppSettings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new AppSettings())));
+        
+        public static AppSettings Instance {
+            get {
+                return defaultInstance;
+            }
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace ShortPositionRestorationChecker {
+    /// <summary>
+    /// コマンドイベントハンドラデリゲート
+    /// </summary>
+    public delegate void CommandEventHandler( object sender , CommandEventArgs args );
+}
