@@ -66,7 +66,7 @@ namespace ShortPositionRestorationChecker
 		/// <summary>
 		/// HttpWebRequestでPOSTメソッドでHTMLを取得し返却します。
 		/// </summary>
-		public static string PostHtml(string url, string referer, ref CookieContainer cookieContainer, string postData, string encoding, Action<HttpWebResponse> action)
+		public static string PostHtml(string url, string referer, ref CookieContainer cookieContainer, string postData, string encoding, Action<HttpWebResponse> action = null)
 		{
 			return PostHtml(url, referer, ref cookieContainer, postData, encoding, null, action);
 		}

@@ -695,6 +695,7 @@ namespace ShortPositionRestorationChecker
 
                     // 上書
                     Model = initializedData;
+                    NotifyPropertyChanged(LocalStrings.Text300());
                 }
             }
         }

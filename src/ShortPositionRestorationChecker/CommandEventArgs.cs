@@ -1,0 +1,9 @@
+using System;
+
+namespace ShortPositionRestorationChecker {
+    /// <summary>
+    /// コマンドイベント引数
+    /// </summary>
+    public class CommandEventArgs : EventArgs {
+    }
+}
