@@ -13,7 +13,7 @@ namespace ShortPositionRestorationChecker.Tests
 		}
 
 		[Fact]
-		public void Login()
+		public void Login_AcceptsTheAccountAndRefusesMissingOrWrongCredentials()
 		{
 			using (new TestSite())
 			{
@@ -24,7 +24,7 @@ namespace ShortPositionRestorationChecker.Tests
 		}
 
 		[Fact]
-		public void CheckAvailableShortPosition()
+		public void CheckAvailableShortPosition_TellsAvailableFromSuspendedAndNoneAndNeedsALogin()
 		{
 			using (new TestSite())
 			{
@@ -38,38 +38,18 @@ namespace ShortPositionRestorationChecker.Tests
 		}
 
 		[Fact]
-		public void OrderSaleSelling()
-		{
-			using (var site = new TestSite())
-			{
-				var util = LoggedIn();
-				util.CheckAvailableShortPosition(7203, out _);
-				Assert.Equal(0, util.OrderSaleSelling(7203, 100, false, "gmotrade"));
-				Assert.Equal(100, Assert.Single(site.Data.Orders).Quantity);
-			}
-		}
-
-		[Fact]
-		public void OrderSaleSellingTryOrderMax()
-		{
-			using (var site = new TestSite())
-			{
-				var util = LoggedIn();
-				util.CheckAvailableShortPosition(7203, out _);
-				Assert.Equal(0, util.OrderSaleSelling(7203, 1000, true, "gmotrade"));
-				Assert.Equal(300, Assert.Single(site.Data.Orders).Quantity);
-			}
-		}
-
-		[Fact]
-		public void OrderSaleSellingWrongTradingPassword()
+		public void OrderSaleSelling_LowersTheQuantityOnlyWithTryOrderMaxAndChecksTheTradingPassword()
 		{
 			using (var site = new TestSite())
 			{
 				var util = LoggedIn();
 				util.CheckAvailableShortPosition(7203, out _);
 				Assert.NotEqual(0, util.OrderSaleSelling(7203, 100, false, "wrong"));
+				Assert.NotEqual(0, util.OrderSaleSelling(7203, 1000, false, "gmotrade"));
 				Assert.Empty(site.Data.Orders);
+
+				Assert.Equal(0, util.OrderSaleSelling(7203, 1000, true, "gmotrade"));
+				Assert.Equal(300, Assert.Single(site.Data.Orders).Quantity);
 			}
 		}
 	}

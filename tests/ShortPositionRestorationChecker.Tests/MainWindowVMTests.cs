@@ -113,5 +113,27 @@ namespace ShortPositionRestorationChecker.Tests
 				Assert.EndsWith(",1000株", File.ReadAllLines(csv).Last());
 			}
 		}
+
+		[Fact]
+		public void Timer_AdoptsAChangedIntervalAndChecksWhenTheCountdownEnds()
+		{
+			using (new TestSite())
+			{
+				var model = Model(7203);
+				var stock = model.ItemInfos[0];
+				var vm = new MainWindowVM(model);
+				var leftSeconds = new System.Collections.Generic.List<int>();
+				var done = new ManualResetEventSlim();
+				vm.PropertyChanged += (_, e) => { lock (leftSeconds) { leftSeconds.Add(vm.LeftSeconds); if (leftSeconds.Count == 5) done.Set(); } };
+				model.TimerInterval = 3;
+
+				Assert.True(done.Wait(TimeSpan.FromSeconds(30)));
+				model.ItemInfos.Clear();
+
+				Assert.Equal(new[] { 3, 2, 1, 0, 3 }, leftSeconds.Take(5));
+				Assert.Equal("1,000株", stock.SbiCompernyInfo.AvailableShortPositionInfo);
+				Assert.All(new[] { stock.SbiCompernyInfo, stock.RakutenCompernyInfo, stock.GmoCompernyInfo }, info => Assert.True(info.Detected));
+			}
+		}
 	}
 }
