@@ -161,79 +161,35 @@ namespace Localization
 		#endregion
 
 		#region GMO
-		/// <summary>
-		/// GMOクリック証券 空売り規制銘柄ページURL
-		/// </summary>
+		// GMOクリック証券 空売り規制銘柄ページURL
 		public static string Text239() => AppSettings.Instance.GmoUrl + "/sec/info/restriction";
-
-		/// <summary>
-		/// GMOクリック証券 ログインURL
-		/// </summary>
+		// GMOクリック証券 ログインURL
 		public static string Text260() => AppSettings.Instance.GmoUrl + "/auth/login";
-
-		/// <summary>
-		/// GMOクリック証券 ログインPOSTパラメータ書式 ({0} ログインID, {1} パスワード)
-		/// </summary>
+		// GMOクリック証券 ログインPOSTパラメータ書式 ({0} ログインID, {1} パスワード)
 		public static string Text261() => "j_username={0}&j_password={1}";
-
-		/// <summary>
-		/// GMOクリック証券 ログイン成功判定用正規表現
-		/// </summary>
+		// GMOクリック証券 ログイン成功判定用正規表現
 		public static string Text262() => @"<a href=""[^""]*/auth/logout"">ログアウト</a>";
-
-		/// <summary>
-		/// GMOクリック証券 エラーメッセージ判定用正規表現
-		/// </summary>
+		// GMOクリック証券 エラーメッセージ判定用正規表現
 		public static string Text263() => @"<p class=""error"">[^<]*</p>";
-
-		/// <summary>
-		/// GMOクリック証券 銘柄注文ページURL書式 ({0} 銘柄コード)
-		/// </summary>
+		// GMOクリック証券 銘柄注文ページURL書式 ({0} 銘柄コード)
 		public static string Text264() => AppSettings.Instance.GmoUrl + "/sec/stock/order?code={0}";
-
-		/// <summary>
-		/// GMOクリック証券 売買停止判定用正規表現
-		/// </summary>
+		// GMOクリック証券 売買停止判定用正規表現
 		public static string Text265() => @"<span class=""stop"">売買停止</span>";
-
-		/// <summary>
-		/// GMOクリック証券 売建可能数量取得用正規表現
-		/// </summary>
+		// GMOクリック証券 売建可能数量取得用正規表現
 		public static string Text266() => @"<span id=""shortQty"">([\d,]+)</span>";
-
-		/// <summary>
-		/// GMOクリック証券 注文フォーム取得用正規表現
-		/// </summary>
+		// GMOクリック証券 注文フォーム取得用正規表現
 		public static string Text267() => @"<form id=""orderForm""[^>]*>(.*?)</form>";
-
-		/// <summary>
-		/// GMOクリック証券 注文フォームのhidden項目取得用正規表現
-		/// </summary>
+		// GMOクリック証券 注文フォームのhidden項目取得用正規表現
 		public static string Text268() => @"<input type=""hidden"" name=""([^""]+)"" value=""([^""]*)""";
-
-		/// <summary>
-		/// GMOクリック証券 売注文URL
-		/// </summary>
+		// GMOクリック証券 売注文URL
 		public static string Text269() => AppSettings.Instance.GmoUrl + "/sec/stock/order/execute";
-
-		/// <summary>
-		/// GMOクリック証券 売注文POSTのhidden項目書式 ({0} 名前, {1} 値)
-		/// </summary>
+		// GMOクリック証券 売注文POSTのhidden項目書式 ({0} 名前, {1} 値)
 		public static string Text270() => "{0}={1}&";
-
-		/// <summary>
-		/// GMOクリック証券 売注文POSTパラメータ書式 ({0} hidden項目, {1} 数量, {2} 取引パスワード)
-		/// </summary>
+		// GMOクリック証券 売注文POSTパラメータ書式 ({0} hidden項目, {1} 数量, {2} 取引パスワード)
 		public static string Text271() => "{0}quantity={1}&tradePassword={2}";
-
-		/// <summary>
-		/// GMOクリック証券 注文受付判定用正規表現
-		/// </summary>
+		// GMOクリック証券 注文受付判定用正規表現
 		public static string Text272() => "ご注文を受け付けました";
-
-		/// <summary>
-		/// GMOクリック証券 レスポンスの文字コード
-		/// </summary>
+		// GMOクリック証券 レスポンスの文字コード
 		public static string Text273() => "UTF-8";
 		#endregion
 

@@ -1,5 +1,4 @@
 // Part of BrokerStub, the stand-in for the broker, quote and licence sites (see Program.cs).
-using System.Net;
 
 namespace BrokerStub
 {
@@ -58,7 +57,7 @@ namespace BrokerStub
 				status = state.Suspended ? "<span class=\"stop\">売買停止</span>" : "売建可能数量 <span id=\"shortQty\">" + state.Quantity.ToString("#,0") + "</span>株";
 			}
 			return Page("信用新規売注文",
-				"<h1>" + code + " " + WebUtility.HtmlEncode(stock.Name) + "</h1>\n<p>" + status + "</p>\n"
+				"<h1>" + code + " " + stock.Name + "</h1>\n<p>" + status + "</p>\n"
 				+ "<form id=\"orderForm\" method=\"post\" action=\"" + request.SiteUrl + "/sec/stock/order/execute\">\n"
 				+ "<input type=\"hidden\" name=\"code\" value=\"" + code + "\">\n"
 				+ "<input type=\"hidden\" name=\"token\" value=\"" + Token(sessionId, code) + "\">\n"

@@ -1,5 +1,4 @@
 // Part of BrokerStub, the stand-in for the broker, quote and licence sites (see Program.cs).
-using System.Net;
 
 namespace BrokerStub
 {
@@ -20,7 +19,7 @@ namespace BrokerStub
 				response.Status = 404;
 				return "<html><body><p>指定された銘柄は見つかりませんでした</p></body></html>";
 			}
-			return "<html><body><table><tr><th class=\"symbol\"><h1>" + WebUtility.HtmlEncode(stock.Name) + "</h1></th></tr>\n"
+			return "<html><body><table><tr><th class=\"symbol\"><h1>" + stock.Name + "</h1></th></tr>\n"
 				+ "<tr><td class=\"stoksPrice\">" + stock.Price.ToString("#,0") + "</td></tr></table></body></html>";
 		}
 	}

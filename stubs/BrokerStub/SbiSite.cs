@@ -1,7 +1,6 @@
 // Part of BrokerStub, the stand-in for the broker, quote and licence sites (see Program.cs).
 using System;
 using System.Collections.Generic;
-using System.Net;
 using System.Text;
 
 namespace BrokerStub
@@ -98,7 +97,7 @@ namespace BrokerStub
 			{
 				orderTokens[identifier] = Tuple.Create(sessionId, code);
 			}
-			return Page("<h1>" + code + " " + WebUtility.HtmlEncode(stock.Name) + "</h1>\n"
+			return Page("<h1>" + code + " " + stock.Name + "</h1>\n"
 				+ "<table><tr><th>信用売</th><td class=\"short-state\">" + stateText + "</td></tr></table>\n"
 				+ "<form name=\"orderForm\" method=\"post\">\n"
 				+ Hidden("identifier", identifier) + Hidden("j_long", code.ToString()) + Hidden("j_short", "TKY")

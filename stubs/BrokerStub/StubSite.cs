@@ -54,7 +54,7 @@ namespace BrokerStub
 				foreach (var stock in data.Stocks)
 				{
 					stock.Brokers.TryGetValue(broker, out var state);
-					html.AppendFormat("<tr><td>{0}</td><td>{1}</td><td>{2}</td></tr>\n", stock.Code, WebUtility.HtmlEncode(stock.Name), state == null ? "-" : state.Suspended ? "suspended" : state.Quantity.ToString("#,0"));
+					html.AppendFormat("<tr><td>{0}</td><td>{1}</td><td>{2}</td></tr>\n", stock.Code, stock.Name, state == null ? "-" : state.Suspended ? "suspended" : state.Quantity.ToString("#,0"));
 				}
 			}
 			return html.Append("</table>").ToString();

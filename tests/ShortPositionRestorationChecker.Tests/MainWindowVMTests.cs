@@ -80,16 +80,17 @@ namespace ShortPositionRestorationChecker.Tests
 		}
 
 		[Fact]
-		public void UpdateManually_ChecksEveryBrokerWritesTheCsvAndOrdersOnlyWhereAsked()
+		public void UpdateManually_ChecksEveryBrokerWritesTheCsvSavesFailedPagesAndOrdersOnlyWhereAsked()
 		{
 			using (var site = new TestSite())
 			{
-				var model = Model(7203, 8306);
+				var model = Model(7203, 8306, 1234);
 				var ordering = model.ItemInfos[0];
 				ordering.DoNewOrder = true;
 				ordering.SellQuantity = 100;
 				ordering.StopMonitoring = true;
-				var last = model.ItemInfos[1];
+				var other = model.ItemInfos[1];
+				var last = model.ItemInfos[2];
 				var done = new ManualResetEventSlim();
 				last.PropertyChanged += (_, e) => { if (e.PropertyName == nameof(StockInfo.Processing) && !last.Processing) done.Set(); };
 
@@ -97,7 +98,7 @@ namespace ShortPositionRestorationChecker.Tests
 				Assert.True(done.Wait(TimeSpan.FromSeconds(30)));
 				model.ItemInfos.Clear();
 
-				foreach (var stock in new[] { ordering, last })
+				foreach (var stock in new[] { ordering, other })
 				{
 					Assert.All(new[] { stock.SbiCompernyInfo, stock.RakutenCompernyInfo, stock.GmoCompernyInfo }, info => Assert.True(info.Detected));
 				}
@@ -106,11 +107,13 @@ namespace ShortPositionRestorationChecker.Tests
 				Assert.Equal(3, site.Data.Orders.Count);
 				Assert.True(ordering.Ordered);
 				Assert.False(ordering.Monitoring);
-				Assert.False(last.Ordered);
-				Assert.True(last.Monitoring);
+				Assert.False(other.Ordered);
+				Assert.True(other.Monitoring);
 
 				var csv = Path.Combine(StoragePaths.GetBackupFolder(), string.Format("7203_SBI_{0:yyyyMMdd}.csv", DateTime.Now));
 				Assert.EndsWith(",1000株", File.ReadAllLines(csv).Last());
+				// A page that is not understood is saved for each broker.
+				Assert.Equal(3, Directory.GetFiles(StoragePaths.GetDataFolder(), "1234_*.html").Length);
 			}
 		}
 
