@@ -24,20 +24,20 @@ namespace BrokerStub
 						return LoginPage(request, "ログインIDまたはパスワードが正しくありません。");
 					}
 					response.Cookies[SessionCookie] = sessionId;
-					return Page("トップ", "<a href=\"" + request.SiteUrl + "/auth/logout\">ログアウト</a>");
+					return Page("<h2>トップ</h2>\n" + "<a href=\"" + request.SiteUrl + "/auth/logout\">ログアウト</a>");
 				case "GET /sec/stock/order":
 					return StockPage(request, data);
 				case "POST /sec/stock/order/execute":
 					return OrderPage(request, data);
 				case "GET /sec/info/restriction":
-					return Page("空売り規制銘柄", RestrictionTable(data, Broker));
+					return Page("<h2>空売り規制銘柄</h2>\n" + RestrictionTable(data, Broker));
 				default:
 					response.Status = 404;
 					return "not found";
 			}
 		}
 
-		private static string StockPage(StubRequest request, StubData data)
+		private string StockPage(StubRequest request, StubData data)
 		{
 			var sessionId = request.Cookie(SessionCookie);
 			if (data.Session(Broker, sessionId) == null)
@@ -49,23 +49,22 @@ namespace BrokerStub
 			var state = data.State(Broker, code);
 			if (state == null)
 			{
-				return Page("信用新規売注文", Error("この銘柄はお取扱いしておりません。"));
+				return Page("<h2>信用新規売注文</h2>\n" + Error("この銘柄はお取扱いしておりません。"));
 			}
 			string status;
 			lock (data.Lock)
 			{
 				status = state.Suspended ? "<span class=\"stop\">売買停止</span>" : "売建可能数量 <span id=\"shortQty\">" + state.Quantity.ToString("#,0") + "</span>株";
 			}
-			return Page("信用新規売注文",
+			return Page("<h2>信用新規売注文</h2>\n" +
 				"<h1>" + code + " " + stock.Name + "</h1>\n<p>" + status + "</p>\n"
 				+ "<form id=\"orderForm\" method=\"post\" action=\"" + request.SiteUrl + "/sec/stock/order/execute\">\n"
-				+ "<input type=\"hidden\" name=\"code\" value=\"" + code + "\">\n"
-				+ "<input type=\"hidden\" name=\"token\" value=\"" + Token(sessionId, code) + "\">\n"
+				+ Hidden("code", code.ToString()) + Hidden("token", Token(sessionId, code))
 				+ "数量 <input type=\"text\" name=\"quantity\"> 取引パスワード <input type=\"password\" name=\"tradePassword\">\n"
 				+ "<input type=\"submit\" value=\"注文\">\n</form>");
 		}
 
-		private static string OrderPage(StubRequest request, StubData data)
+		private string OrderPage(StubRequest request, StubData data)
 		{
 			var sessionId = request.Cookie(SessionCookie);
 			var account = data.Session(Broker, sessionId);
@@ -76,21 +75,21 @@ namespace BrokerStub
 			int.TryParse(request.Form["code"], out var code);
 			if (request.Form["token"] != Token(sessionId, code))
 			{
-				return Page("注文結果", Error("不正な画面遷移です。"));
+				return Page("<h2>注文結果</h2>\n" + Error("不正な画面遷移です。"));
 			}
 			int.TryParse(request.Form["quantity"], out var quantity);
 			switch (data.Order(account, code, quantity, request.Form["tradePassword"]))
 			{
 				case StubOrderResult.Accepted:
-					return Page("注文結果", "<p class=\"result\">ご注文を受け付けました。</p>");
+					return Page("<h2>注文結果</h2>\n" + "<p class=\"result\">ご注文を受け付けました。</p>");
 				case StubOrderResult.WrongTradingPassword:
-					return Page("注文結果", Error("取引パスワードが正しくありません。"));
+					return Page("<h2>注文結果</h2>\n" + Error("取引パスワードが正しくありません。"));
 				case StubOrderResult.OverQuantity:
-					return Page("注文結果", Error("売建可能数量を超えています。"));
+					return Page("<h2>注文結果</h2>\n" + Error("売建可能数量を超えています。"));
 				case StubOrderResult.Suspended:
-					return Page("注文結果", Error("この銘柄は売買停止中です。"));
+					return Page("<h2>注文結果</h2>\n" + Error("この銘柄は売買停止中です。"));
 				default:
-					return Page("注文結果", Error("この銘柄はお取扱いしておりません。"));
+					return Page("<h2>注文結果</h2>\n" + Error("この銘柄はお取扱いしておりません。"));
 			}
 		}
 
@@ -102,9 +101,9 @@ namespace BrokerStub
 			return (sessionId + "/" + code).GetHashCode().ToString("x8");
 		}
 
-		private static string LoginPage(StubRequest request, string error)
+		private string LoginPage(StubRequest request, string error)
 		{
-			return Page("ログイン", (error == null ? "<p>ログインしてください。</p>" : Error(error)) + "\n"
+			return Page("<h2>ログイン</h2>\n" + (error == null ? "<p>ログインしてください。</p>" : Error(error)) + "\n"
 				+ "<form method=\"post\" action=\"" + request.SiteUrl + "/auth/login\">\n"
 				+ "<input type=\"text\" name=\"j_username\"> <input type=\"password\" name=\"j_password\">\n"
 				+ "<input type=\"submit\" value=\"ログイン\">\n</form>");
@@ -113,11 +112,6 @@ namespace BrokerStub
 		private static string Error(string message)
 		{
 			return "<p class=\"error\">" + message + "</p>";
-		}
-
-		private static string Page(string title, string body)
-		{
-			return "<!DOCTYPE html>\n<html><head><meta charset=\"UTF-8\"><title>" + title + "</title></head>\n<body>\n" + body + "\n</body></html>";
 		}
 	}
 }
