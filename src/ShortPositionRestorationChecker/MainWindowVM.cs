@@ -130,7 +130,7 @@ namespace ShortPositionRestorationChecker
                                                             {
                                                                 System.IO.File.Copy(StoragePaths.GetSettingsFilePath(), sfd.FileName, true);   // 上書きモード
                                                                 logger.Info(LocalStrings.Text256());
-                                                            } catch (Exception ex) { }
+                                                            } catch (Exception ex) { MessageBox.Show(ex.Message); }
                                                         } },                   true);
             this.ImportSettingCommand = new Command(obj => { _ImportSetting(obj); }, true);
 
@@ -440,6 +440,7 @@ namespace ShortPositionRestorationChecker
                 Parallel.For(0, accessUtils.Length, (i) =>
                 {
                     //  並行処理を行う処理
+                    if (!IsLogin[i] || !perCompanyInfos[i].Monitoring) perCompanyInfos[i].Detected = false;
                     if (!IsLogin[i]) return;
 
                     if (!perCompanyInfos[i].Monitoring) return;

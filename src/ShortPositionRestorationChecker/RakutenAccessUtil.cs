@@ -116,7 +116,7 @@ namespace ShortPositionRestorationChecker
 
 			var uri = RAKUTEN_URL_LOGIN;
 			var referer = LocalStrings.Text90();
-			var postparm = string.Format(ST_RAKUTEN_LOGIN, "login", loginId, loginPassword);
+			var postparm = string.Format(ST_RAKUTEN_LOGIN, "login", System.Web.HttpUtility.UrlEncode(loginId, System.Text.Encoding.GetEncoding(LocalStrings.Text125())), System.Web.HttpUtility.UrlEncode(loginPassword, System.Text.Encoding.GetEncoding(LocalStrings.Text125())));
 
 			var result = HttpUtility.PostHtml(uri, referer, ref cookies, postparm, CharCode);
 			var regMatch = Regex.Match(result, LocalStrings.Text92());
@@ -321,7 +321,7 @@ namespace ShortPositionRestorationChecker
 					   deadlineList[0],
 					   LocalStrings.Text127(),
 					   LocalStrings.Text128(),
-					   treatPassword,
+					   System.Web.HttpUtility.UrlEncode(treatPassword, System.Text.Encoding.GetEncoding(LocalStrings.Text125())),
 					   1,
 					   string.Empty,
 					   1,

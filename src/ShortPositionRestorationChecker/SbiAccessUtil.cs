@@ -155,8 +155,8 @@ namespace ShortPositionRestorationChecker
 										LocalStrings.Text167(),
 										string.Empty,
 										string.Empty,
-									loginId,
-									loginPassword);
+									System.Web.HttpUtility.UrlEncode(loginId),
+									System.Web.HttpUtility.UrlEncode(loginPassword));
 			// The empty callback ignores the response object; only the returned HTML is checked.
 			html = HttpUtility.PostHtml(uri, referer, ref cookies, postparm, CharCode, response => { });
 
@@ -325,7 +325,7 @@ namespace ShortPositionRestorationChecker
 					, LocalStrings.Text161()
 					, _Grp_marginDispType
 					, LocalStrings.Text193()
-					, treatPassword
+					, System.Web.HttpUtility.UrlEncode(treatPassword)
 					, string.Empty
 					, string.Empty
 					, string.Empty

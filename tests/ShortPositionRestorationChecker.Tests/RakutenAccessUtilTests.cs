@@ -9,12 +9,14 @@ namespace ShortPositionRestorationChecker.Tests
 		[Fact]
 		public void Login_AcceptsTheAccountAndRefusesMissingOrWrongCredentials()
 		{
-			using (new TestSite())
+			using (var site = new TestSite())
 			{
 				var rakuten = new RakutenAccessUtil();
 				Assert.Equal(-1, rakuten.Login("rakuser", " "));
 				Assert.Equal(-2, rakuten.Login("rakuser", "wrong"));
 				Assert.Equal(0, rakuten.Login("rakuser", "rakpass"));
+				site.Data.Accounts.First(a => a.Broker == "rakuten").Password = "pass+word&1";
+				Assert.Equal(0, rakuten.Login("rakuser", "pass+word&1"));
 			}
 		}
 
@@ -49,6 +51,11 @@ namespace ShortPositionRestorationChecker.Tests
 				Assert.Equal(0, rakuten.OrderSaleSelling(7203, 800, true, "raktrade"));
 				var order = site.Data.Orders.Single();
 				Assert.Equal(("rakuten", 7203, 500), (order.Broker, order.Code, order.Quantity));
+
+				site.Data.Accounts.First(a => a.Broker == "rakuten").TradingPassword = "trade+word&1";
+				rakuten.CheckAvailableShortPosition(8306, out _);
+				Assert.Equal(0, rakuten.OrderSaleSelling(8306, 100, false, "trade+word&1"));
+				Assert.Equal(2, site.Data.Orders.Count);
 			}
 		}
 	}

@@ -9,13 +9,15 @@ namespace ShortPositionRestorationChecker.Tests
 		[Fact]
 		public void Login_AcceptsTheAccountAndRefusesMissingOrWrongCredentials()
 		{
-			using (new TestSite())
+			using (var site = new TestSite())
 			{
 				var sbi = new SbiAccessUtil();
 				Assert.Equal(-1, sbi.Login("", "sbipass"));
 				Assert.Equal(-3, sbi.Login("sbiuser", "wrong"));
 				Assert.Contains("error", sbi.Html);
 				Assert.Equal(0, sbi.Login("sbiuser", "sbipass"));
+				site.Data.Accounts.First(a => a.Broker == "sbi").Password = "pass+word&1";
+				Assert.Equal(0, sbi.Login("sbiuser", "pass+word&1"));
 			}
 		}
 
@@ -52,6 +54,11 @@ namespace ShortPositionRestorationChecker.Tests
 				var order = site.Data.Orders.Single();
 				Assert.Equal(("sbi", 7203, 100), (order.Broker, order.Code, order.Quantity));
 				Assert.Equal(900, site.Data.State("sbi", 7203).Quantity);
+
+				site.Data.Accounts.First(a => a.Broker == "sbi").TradingPassword = "trade+word&1";
+				sbi.CheckAvailableShortPosition(8306, out _);
+				Assert.Equal(0, sbi.OrderSaleSelling(8306, 100, false, "trade+word&1"));
+				Assert.Equal(2, site.Data.Orders.Count);
 			}
 		}
 	}
