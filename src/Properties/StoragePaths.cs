@@ -29,7 +29,7 @@ namespace Properties
 		/// <summary>
 		/// ログフォルダパス
 		/// </summary>
-		public static string GetDataFolder()
+		public static string GetLogFolder()
 		{
 			// Calling GetAppDataFolder first creates the base folder before this subfolder.
 			var logFolderPath = Path.Combine(GetAppDataFolder(), "log") + "\\";
@@ -46,7 +46,7 @@ namespace Properties
 		/// <summary>
 		/// デバッグ出力フォルダパス
 		/// </summary>
-		public static string GetBackupFolder()
+		public static string GetDebugFolder()
 		{
 			var debugFolderpath = Path.Combine(GetAppDataFolder(), "debug") + "\\";
 			try

@@ -22,7 +22,7 @@ namespace ShortPositionRestorationChecker
 			var fileTarget = new FileTarget(LocalStrings.Text312())
 			{
 				// DebugWindow は LocalStrings.Text314 で同じ当日のファイル名を作って読む
-				FileName = Path.Combine(StoragePaths.GetDataFolder(), LocalStrings.Text313()),
+				FileName = Path.Combine(StoragePaths.GetLogFolder(), LocalStrings.Text313()),
 				Encoding = Encoding.UTF8,
 			};
 			var config = new LoggingConfiguration();

@@ -17,7 +17,7 @@ namespace ShortPositionRestorationChecker
 			InitializeComponent();
 
 			// App が NLog に書かせている当日のファイル
-			string path = Path.Combine(StoragePaths.GetDataFolder(), string.Format(LocalStrings.Text314(), DateTime.Now));
+			string path = Path.Combine(StoragePaths.GetLogFolder(), string.Format(LocalStrings.Text314(), DateTime.Now));
 			if (!File.Exists(path)) return;
 
 			try

@@ -109,7 +109,7 @@ namespace ShortPositionRestorationChecker
             // check never run at the same time.
             this.UpdateManuallyCommand      = new Command(obj => { Task.Factory.StartNew(() => { lock (lockWasChangedStockPrice) { _CheckAvailableShortPosition(accessUtils); } }); }, true);
             this.AddCommand                 = new Command(obj => { _Add(obj);                                                       }, true);
-            this.ShowCsvFolderCommand       = new Command(obj => { try { Process.Start(StoragePaths.GetBackupFolder()); } catch (Exception ex) { } },       true);
+            this.ShowCsvFolderCommand       = new Command(obj => { try { Process.Start(StoragePaths.GetDebugFolder()); } catch (Exception ex) { } },       true);
             this.PurchaseLicenseCommand     = new Command(obj => { _PurchaseLicense(obj);                                                           },       true);
             this.DeleteCommand              = new Command(obj => { _Delete(obj);                                                                    },       true);
             this.GoSbiSecurityCommand       = new Command(obj => { try { Process.Start(urlSbSecurity);  } catch (Exception ex) { } },                       true);
@@ -453,7 +453,7 @@ namespace ShortPositionRestorationChecker
                     bool isAvailableShortPosition = result == 0;
                     perCompanyInfos[i].Detected = isAvailableShortPosition;
                     perCompanyInfos[i].AvailableShortPositionInfo = availableShortPositionInfo;
-                    // Every result is appended to the backup-folder log, whether or not short
+                    // Every result is appended to the CSV in the debug folder, whether or not short
                     // selling is available.
                     _WriteOutputCsv(model.StockCode, GlobalParams.Companies[i], availableShortPositionInfo);
 
@@ -625,7 +625,7 @@ namespace ShortPositionRestorationChecker
             DateTime dateTimeNow = System.DateTime.Now;
 
             string fileName = Path.Combine(
-                StoragePaths.GetBackupFolder(),
+                StoragePaths.GetDebugFolder(),
                 string.Format(LocalStrings.Text241(), stockCode, siteName, dateTimeNow.ToString(LocalStrings.Text242())));
 
             try
@@ -648,7 +648,7 @@ namespace ShortPositionRestorationChecker
             DateTime dateTimeNow = System.DateTime.Now;
 
             string fileName = Path.Combine(
-                StoragePaths.GetDataFolder(),
+                StoragePaths.GetLogFolder(),
                 string.Format(LocalStrings.Text245(), stockCode, siteName, dateTimeNow.ToString(LocalStrings.Text246()), dateTimeNow.ToString(LocalStrings.Text247())));
 
             try

@@ -110,10 +110,10 @@ namespace ShortPositionRestorationChecker.Tests
 				Assert.False(other.Ordered);
 				Assert.True(other.Monitoring);
 
-				var csv = Path.Combine(StoragePaths.GetBackupFolder(), string.Format("7203_SBI_{0:yyyyMMdd}.csv", DateTime.Now));
+				var csv = Path.Combine(StoragePaths.GetDebugFolder(), string.Format("7203_SBI_{0:yyyyMMdd}.csv", DateTime.Now));
 				Assert.EndsWith(",1000株", File.ReadAllLines(csv).Last());
 				// A page that is not understood is saved for each broker.
-				Assert.Equal(3, Directory.GetFiles(StoragePaths.GetDataFolder(), "1234_*.html").Length);
+				Assert.Equal(3, Directory.GetFiles(StoragePaths.GetLogFolder(), "1234_*.html").Length);
 			}
 		}
 
