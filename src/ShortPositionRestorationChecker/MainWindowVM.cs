@@ -30,7 +30,7 @@ namespace ShortPositionRestorationChecker
         /// <summary>
         /// 空売り減少チェック用IAccessUtilインスタンス
         /// </summary>
-        private IAccessUtil[] accessUtils2 = new IAccessUtil[] { new AccessUtilEx(new SbiAccessUtil()), new AccessUtilEx(new RakutenAccessUtil()), new AccessUtilEx(new GmoAccessUtil()) };
+        private IAccessUtil[] accessUtilsEx = new IAccessUtil[] { new AccessUtilEx(new SbiAccessUtil()), new AccessUtilEx(new RakutenAccessUtil()), new AccessUtilEx(new GmoAccessUtil()) };
 
         /// <summary>
         /// タイマー
@@ -45,12 +45,12 @@ namespace ShortPositionRestorationChecker
         /// <summary>
         /// ItemInfos用
         /// </summary>
-        private readonly object lockTimerInterval = new object();
+        private readonly object lockItemInfos = new object();
 
         /// <summary>
         /// チェック処理用
         /// </summary>
-        private readonly object lockWasChangedStockPrice = new object();
+        private readonly object lockCheck = new object();
 
         #region モニタリング
         /// <summary>
@@ -71,7 +71,8 @@ namespace ShortPositionRestorationChecker
         private readonly string urlRtSecurity = LocalStrings.Text90();
 
         /// <summary>
-        /// GMO証券 空売り規制状況のURL        /// </summary>
+        /// GMO証券 空売り規制状況のURL
+        /// </summary>
         private readonly string urlGmoSecurity = LocalStrings.Text239();
         #endregion
 
@@ -105,16 +106,16 @@ namespace ShortPositionRestorationChecker
             this.ShowDebugWindowCommand     = new Command(obj => { DebugWindow dw = new DebugWindow();      dw.Owner = (Window)obj; dw.ShowDialog(); }, true);
             this.ShowSettingWindowCommand   = new Command(obj => { _ShowSettingWindow(obj);                                         }, true);
             // A manual update uses the plain access objects, while the timer uses the
-            // AccessUtilEx-wrapped ones; both take lockWasChangedStockPrice so the two kinds of
+            // AccessUtilEx-wrapped ones; both take lockCheck so the two kinds of
             // check never run at the same time.
-            this.UpdateManuallyCommand      = new Command(obj => { Task.Factory.StartNew(() => { lock (lockWasChangedStockPrice) { _CheckAvailableShortPosition(accessUtils); } }); }, true);
+            this.UpdateManuallyCommand      = new Command(obj => { Task.Factory.StartNew(() => { lock (lockCheck) { _CheckAvailableShortPosition(accessUtils); } }); }, true);
             this.AddCommand                 = new Command(obj => { _Add(obj);                                                       }, true);
-            this.ShowCsvFolderCommand       = new Command(obj => { try { Process.Start(StoragePaths.GetDebugFolder()); } catch (Exception ex) { } },       true);
+            this.ShowCsvFolderCommand       = new Command(obj => { try { Process.Start(StoragePaths.GetDebugFolder()); } catch (Exception) { } },       true);
             this.PurchaseLicenseCommand     = new Command(obj => { _PurchaseLicense(obj);                                                           },       true);
             this.DeleteCommand              = new Command(obj => { _Delete(obj);                                                                    },       true);
-            this.GoSbiSecurityCommand       = new Command(obj => { try { Process.Start(urlSbSecurity);  } catch (Exception ex) { } },                       true);
-            this.GoRakutenSecurityCommand   = new Command(obj => { try { Process.Start(urlRtSecurity);  } catch (Exception ex) { } },                       true);
-            this.GoGmoSecurityCommand       = new Command(obj => { try { Process.Start(urlGmoSecurity); } catch (Exception ex) { } },                       true);
+            this.GoSbiSecurityCommand       = new Command(obj => { try { Process.Start(urlSbSecurity);  } catch (Exception) { } },                       true);
+            this.GoRakutenSecurityCommand   = new Command(obj => { try { Process.Start(urlRtSecurity);  } catch (Exception) { } },                       true);
+            this.GoGmoSecurityCommand       = new Command(obj => { try { Process.Start(urlGmoSecurity); } catch (Exception) { } },                       true);
             this.ExportSettingCommand       = new Command(obj => { SaveFileDialog sfd = new SaveFileDialog();           sfd.FileName = LocalStrings.Text46();                // ファイル名
                                                         sfd.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);  // デフォルトディレクトリ
                                                         sfd.Filter = LocalStrings.Text248();                       // フィルタ文字列のセット
@@ -165,29 +166,29 @@ namespace ShortPositionRestorationChecker
                     try
                     {
                         // Passing -1 for both due time and period suspends the timer until it is
-                        // changed again at 172.
+                        // changed again after the check.
                         timer.Change(-1, -1);
-                    } catch (Exception ex) { }
+                    } catch (Exception) { }
 
                     // Check
-                    lock (lockWasChangedStockPrice)
+                    lock (lockCheck)
                     {
                         // This runs on a thread-pool thread with the timer paused, so a slow round
                         // of logins and checks cannot overlap the next tick; the same lock also
                         // serialises it with a manual update.
-                        _CheckAvailableShortPosition(accessUtils2);
+                        _CheckAvailableShortPosition(accessUtilsEx);
                     }
 
                     // The reset happens after the check, so the interval is counted from the end
                     // of a check rather than from its start.
-                    LeftSeconds = Model      .TimerInterval;
+                    LeftSeconds = Model.TimerInterval;
 
                     // Timerを開始 リピート間隔(ms)に変更
                     try
                     {
                         timer.Change(1000, 1000);
                     }
-                    catch (Exception ex) { }
+                    catch (Exception) { }
                 },
                 null, 1000, 1000);
             #endregion
@@ -214,9 +215,8 @@ namespace ShortPositionRestorationChecker
                     {
                         // Modelからアイテムを 1 件取得
                         StockInfo model;
-                        // lockTimerInterval guards ItemInfos, not the interval; every read or
-                        // change of the list in this class takes it.
-                        lock (lockTimerInterval)
+                        // Every read or change of ItemInfos in this class takes lockItemInfos.
+                        lock (lockItemInfos)
                         {
                             if (Model.ItemInfos.Count <= i) return;
                             model = Model.ItemInfos[i];
@@ -259,7 +259,7 @@ namespace ShortPositionRestorationChecker
                 _checkSbiAll = value;
                 // Applies the new value to every listed stock's SBI entry; each stock can still be
                 // changed on its own afterwards.
-                lock (lockTimerInterval)
+                lock (lockItemInfos)
                 {
                     foreach (StockInfo stockInfo in Model.ItemInfos)
                     {
@@ -283,7 +283,7 @@ namespace ShortPositionRestorationChecker
             set
             {
                 _checkRakutenAll = value;
-                lock (lockTimerInterval)
+                lock (lockItemInfos)
                 {
                     foreach (StockInfo stockInfo in Model.ItemInfos)
                     {
@@ -307,7 +307,7 @@ namespace ShortPositionRestorationChecker
             set
             {
                 _checkGmoAll = value;
-                lock (lockTimerInterval)
+                lock (lockItemInfos)
                 {
                     foreach (StockInfo stockInfo in Model.ItemInfos)
                     {
@@ -385,7 +385,7 @@ namespace ShortPositionRestorationChecker
             string[] treatPasswords = new string[] { Model.SbiTreatPassword, Model.RakutenTreatPassword, Model.GmoTreatPassword };
 
             // 銘柄が無い場合は何もしない
-            lock (lockTimerInterval)
+            lock (lockItemInfos)
             {
                 if (Model.ItemInfos.Count <= 0) return;
             }
@@ -416,7 +416,7 @@ namespace ShortPositionRestorationChecker
             {
                 // Modelからアイテムを 1 件取得
                 StockInfo model;
-                lock (lockTimerInterval)
+                lock (lockItemInfos)
                 {
                     // Each stock is fetched under the lock, but it is processed without the lock
                     // held, so the UI can edit the list during a long check.
@@ -459,7 +459,7 @@ namespace ShortPositionRestorationChecker
 
                     if (result < 0)
                     {   // ログ出力
-                        _WriteOutputCsv(model.StockCode, GlobalParams.Companies[i], accessUtils[i].Html, accessUtils[i].CharCode);
+                        _WriteOutputHtml(model.StockCode, GlobalParams.Companies[i], accessUtils[i].Html, accessUtils[i].CharCode);
                         logger.Info(string.Format(LocalStrings.Text257(), result, model.StockCode, GlobalParams.Companies[i]));
                     }
 
@@ -483,7 +483,7 @@ namespace ShortPositionRestorationChecker
                         }
                         else
                         {   // ログ出力
-                            _WriteOutputCsv(model.StockCode, GlobalParams.Companies[i], accessUtils[i].Html, accessUtils[i].CharCode);
+                            _WriteOutputHtml(model.StockCode, GlobalParams.Companies[i], accessUtils[i].Html, accessUtils[i].CharCode);
                             logger.Info(string.Format(LocalStrings.Text258(), result, model.StockCode, GlobalParams.Companies[i]));
                         }
                     }
@@ -506,7 +506,7 @@ namespace ShortPositionRestorationChecker
                             soundPlayer = new SoundPlayer(Model.SoundFilePath);
                             soundPlayer.Play();
                         }
-                        catch (Exception ex) { }
+                        catch (Exception) { }
                     }
                 }
 
@@ -561,7 +561,7 @@ namespace ShortPositionRestorationChecker
             #endregion
 
             // 既存銘柄確認
-            lock (lockTimerInterval)
+            lock (lockItemInfos)
             {
                 // Stock codes are unique in the list: adding a code that is already listed does
                 // nothing.
@@ -606,7 +606,7 @@ namespace ShortPositionRestorationChecker
         /// </summary>
         private void _Delete(object obj)
         {
-            lock (lockTimerInterval)
+            lock (lockItemInfos)
             {
                 Model.ItemInfos.Remove((StockInfo)obj);
             }
@@ -634,16 +634,16 @@ namespace ShortPositionRestorationChecker
                 // under that formatted value.
                 System.IO.File.AppendAllText(fileName, string.Format(LocalStrings.Text243(), dateTimeNow.ToString(LocalStrings.Text244()), csvData.Replace(LocalStrings.Text80(), LocalStrings.Text1())));
             }
-            catch (Exception ex){ }
+            catch (Exception){ }
         }
 
         /// <summary>
-        /// CSVファイルを出力
+        /// HTMLファイルを出力
         /// </summary>
         /// <param name="stockCode"></param>
         /// <param name="siteName"></param>
-        /// <param name="csvData"></param>
-        private void _WriteOutputCsv(int stockCode, string siteName, string csvData, string encoding)
+        /// <param name="html"></param>
+        private void _WriteOutputHtml(int stockCode, string siteName, string html, string encoding)
         {
             DateTime dateTimeNow = System.DateTime.Now;
 
@@ -655,9 +655,9 @@ namespace ShortPositionRestorationChecker
             {
                 // This saves the raw received text in the encoding the broker page reported. An
                 // unknown encoding name throws and is swallowed, so that page is not saved.
-                System.IO.File.WriteAllText(fileName, csvData, Encoding.GetEncoding(encoding));
+                System.IO.File.WriteAllText(fileName, html, Encoding.GetEncoding(encoding));
             }
-            catch (Exception ex) { }
+            catch (Exception) { }
         }
 
         private void _ImportSetting(object obj)
@@ -681,7 +681,7 @@ namespace ShortPositionRestorationChecker
                     logger.Info(LocalStrings.Text249());
                     isSuccess = true;
                 }
-                catch (Exception ex) { }
+                catch (Exception) { }
 
                 // 設定ファイルを再読み込み
                 if (isSuccess)
