@@ -34,7 +34,7 @@ namespace ShortPositionRestorationChecker
 		/// <summary>
 		/// 確認時に保持した信用売建可能数
 		/// </summary>
-		private long KeepStockHav
+		private long KeepAvailableQuantity
 		{
 			get;
 			set;
@@ -118,14 +118,14 @@ namespace ShortPositionRestorationChecker
 			}
 
 			info = regMatch.Groups[1].Value;
-			long.TryParse(info.Replace(",", ""), out var valql);
-			if (valql <= 0)
+			long.TryParse(info.Replace(",", ""), out var availableQuantity);
+			if (availableQuantity <= 0)
 			{
 				return 2;
 			}
 
 			// 売注文で使用する
-			KeepStockHav = valql;
+			KeepAvailableQuantity = availableQuantity;
 			KeepIdvStockInfo = html;
 			return 0;
 		}
@@ -157,9 +157,9 @@ namespace ShortPositionRestorationChecker
 				.Select(x => string.Format(LocalStrings.Text270(), x.Groups[1].Value, System.Web.HttpUtility.UrlEncode(x.Groups[2].Value))));
 
 			var OrderCount = sellQuantity;
-			if (tryOrderMax && sellQuantity > KeepStockHav)
+			if (tryOrderMax && sellQuantity > KeepAvailableQuantity)
 			{
-				OrderCount = (int)KeepStockHav;
+				OrderCount = (int)KeepAvailableQuantity;
 			}
 
 			var postParm = string.Format(LocalStrings.Text271(), hidden, OrderCount, System.Web.HttpUtility.UrlEncode(treatPassword));

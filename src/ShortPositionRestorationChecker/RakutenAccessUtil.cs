@@ -41,10 +41,10 @@ namespace ShortPositionRestorationChecker
 		/// <summary>
 		/// 売注文POSTパラメータ書式
 		/// </summary>
-		private readonly string METAPLUS_RAKUTEN_ORDER_CHECK2 = LocalStrings.Text140();
-		private readonly string META_RAKUTEN_ORDER_CHECK2 = LocalStrings.Text141();
-		private readonly string META_RAKUTEN_ORDER_CHECK3 = LocalStrings.Text142();
-		private readonly string META_RAKUTEN_ORDER_CHECK4 = LocalStrings.Text143();
+		private readonly string ST_RAKUTEN_ORDER_SELL1 = LocalStrings.Text140();
+		private readonly string ST_RAKUTEN_ORDER_SELL2 = LocalStrings.Text141();
+		private readonly string ST_RAKUTEN_ORDER_SELL3 = LocalStrings.Text142();
+		private readonly string ST_RAKUTEN_ORDER_SELL4 = LocalStrings.Text143();
 
 		/// <summary>
 		/// クッキー
@@ -74,7 +74,7 @@ namespace ShortPositionRestorationChecker
 		/// <summary>
 		/// 売却時に保持した信用売建可能数
 		/// </summary>
-		private long KeepStockHav
+		private long KeepAvailableQuantity
 		{
 			get;
 			set;
@@ -180,11 +180,11 @@ namespace ShortPositionRestorationChecker
 			}
 
 			info = regMatch.Groups[1].Value + "信用";
-			long valql = 0;
-			// A parse failure leaves valql at 0 and is reported as 2 (not eligible), not as an
-			// error.
-			long.TryParse(regMatch.Groups[1].Value.Replace(",", ""),out valql);
-			if(valql <= 0)
+			long availableQuantity = 0;
+			// A parse failure leaves availableQuantity at 0 and is reported as 2 (not eligible), not
+			// as an error.
+			long.TryParse(regMatch.Groups[1].Value.Replace(",", ""),out availableQuantity);
+			if(availableQuantity <= 0)
 			{
 				Html = String.Empty;
 				return 2;
@@ -192,7 +192,7 @@ namespace ShortPositionRestorationChecker
 
 			// These saved values are what OrderSaleSelling reads, so it must run after a check
 			// that returned 0.
-			KeepStockHav = valql;
+			KeepAvailableQuantity = availableQuantity;
 			KeepIdvStockInfo = result;
 			return 0;
 		}
@@ -238,7 +238,7 @@ namespace ShortPositionRestorationChecker
 				return -7;
 			}
 
-			var kList = new List<string>()
+			var hiddenNames = new List<string>()
 			{
 				LocalStrings.Text100(),
 				LocalStrings.Text101(),
@@ -264,58 +264,58 @@ namespace ShortPositionRestorationChecker
 				LocalStrings.Text121(),
 			};
 
-			var kas = new Dictionary<string, string>();
-			foreach(var k in kList)
+			var hiddenValues = new Dictionary<string, string>();
+			foreach(var hiddenName in hiddenNames)
 			{
-				// Each key in kList is both inserted into the pattern and used as a named group; a
-				// duplicate key makes kas.Add throw.
-				regMatch = Regex.Match(KeepIdvStockInfo, String.Format(LocalStrings.Text122(), k));
+				// Each name in hiddenNames is both inserted into the pattern and used as a named
+				// group; a duplicate name makes hiddenValues.Add throw.
+				regMatch = Regex.Match(KeepIdvStockInfo, String.Format(LocalStrings.Text122(), hiddenName));
 				if (!regMatch.Success)
 				{
 					Html = KeepIdvStockInfo;
 					return -8;
 				}
-				kas.Add(k, regMatch.Groups[k].Value);
+				hiddenValues.Add(hiddenName, regMatch.Groups[hiddenName].Value);
 			}
 			var OrderCount = sellQuantity;
 			// Lowers the quantity only when it exceeds the stored limit; it is never raised. The
 			// cast assumes that limit fits in an int.
 			if (tryOrderMax == true)
 			{
-				if(sellQuantity > KeepStockHav)
-					OrderCount = (int)KeepStockHav;
+				if(sellQuantity > KeepAvailableQuantity)
+					OrderCount = (int)KeepAvailableQuantity;
 			}
 
 			var url = string.Format(RAKUTEN_SELL_URL, homeURL);
 			var referer = string.Format(LocalStrings.Text123(), homeURL, stockCode);
 			// The argument order must match the placeholders of the concatenated format strings,
 			// and deadlineList[0] is always the chosen date.
-			var rakutenPostParm = string.Format(LocalStrings.Text124() + METAPLUS_RAKUTEN_ORDER_CHECK2 + META_RAKUTEN_ORDER_CHECK2 + META_RAKUTEN_ORDER_CHECK3 + META_RAKUTEN_ORDER_CHECK4,
-					   kas[LocalStrings.Text106()],
+			var rakutenPostParm = string.Format(LocalStrings.Text124() + ST_RAKUTEN_ORDER_SELL1 + ST_RAKUTEN_ORDER_SELL2 + ST_RAKUTEN_ORDER_SELL3 + ST_RAKUTEN_ORDER_SELL4,
+					   hiddenValues[LocalStrings.Text106()],
 					   1,
 					   deadlineList[0],
-					   kas[LocalStrings.Text115()],
+					   hiddenValues[LocalStrings.Text115()],
 					   0,
-					   kas[LocalStrings.Text101()],
-					   System.Web.HttpUtility.UrlEncode(kas[LocalStrings.Text102()], System.Text.Encoding.GetEncoding(LocalStrings.Text125())),
+					   hiddenValues[LocalStrings.Text101()],
+					   System.Web.HttpUtility.UrlEncode(hiddenValues[LocalStrings.Text102()], System.Text.Encoding.GetEncoding(LocalStrings.Text125())),
 					   LocalStrings.Text126(),
 					   1,
-					   kas[LocalStrings.Text103()],
-					   kas[LocalStrings.Text113()],
+					   hiddenValues[LocalStrings.Text103()],
+					   hiddenValues[LocalStrings.Text113()],
 					   1,
-					   kas[LocalStrings.Text109()],
-					   System.Web.HttpUtility.UrlEncode(kas[LocalStrings.Text104()], System.Text.Encoding.GetEncoding(LocalStrings.Text125())),
+					   hiddenValues[LocalStrings.Text109()],
+					   System.Web.HttpUtility.UrlEncode(hiddenValues[LocalStrings.Text104()], System.Text.Encoding.GetEncoding(LocalStrings.Text125())),
 					   1,
 					   string.Empty,
-					   kas[LocalStrings.Text120()],
-					   kas[LocalStrings.Text121()],
-					   kas[LocalStrings.Text117()],
-					   kas[LocalStrings.Text118()],
-					   kas[LocalStrings.Text119()],
+					   hiddenValues[LocalStrings.Text120()],
+					   hiddenValues[LocalStrings.Text121()],
+					   hiddenValues[LocalStrings.Text117()],
+					   hiddenValues[LocalStrings.Text118()],
+					   hiddenValues[LocalStrings.Text119()],
 					   4,
-					   kas[LocalStrings.Text107()],
+					   hiddenValues[LocalStrings.Text107()],
 					   LocalStrings.Text7(),
-					   kas[LocalStrings.Text100()],
+					   hiddenValues[LocalStrings.Text100()],
 					   OrderCount,
 					   string.Empty,
 					   deadlineList[0],
@@ -328,13 +328,13 @@ namespace ShortPositionRestorationChecker
 					   string.Empty,
 					   1,
 					   deadlineList[0],
-					   kas[LocalStrings.Text114()],
-					   kas[LocalStrings.Text105()],
-					   kas[LocalStrings.Text112()],
+					   hiddenValues[LocalStrings.Text114()],
+					   hiddenValues[LocalStrings.Text105()],
+					   hiddenValues[LocalStrings.Text112()],
 					   LocalStrings.Text129(),
 					   string.Empty,
-					   kas[LocalStrings.Text111()],
-					   kas[LocalStrings.Text110()]);
+					   hiddenValues[LocalStrings.Text111()],
+					   hiddenValues[LocalStrings.Text110()]);
 
 			var result = HttpUtility.PostHtml(url, referer, ref cookieContainers, rakutenPostParm, CharCode);
 
