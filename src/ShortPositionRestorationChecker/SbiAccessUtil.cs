@@ -189,8 +189,7 @@ namespace ShortPositionRestorationChecker
 
 			var uri = string.Format(URI_SBI_GET_STOCK_INFO_AND_CHECK, stockCode);
 			var referer = LocalStrings.Text157();
-			// 10000 is passed as the last argument to GetHtml, which here appears to be the
-			// timeout.
+			// 10000 is GetHtml's timeout in milliseconds.
 			var html = HttpUtility.GetHtml(uri, referer, ref cookieContainers, CharCode, 10000);
 
 			var regMatch = Regex.Match(html, LocalStrings.Text169(), RegexOptions.Singleline);
@@ -270,13 +269,10 @@ namespace ShortPositionRestorationChecker
 			var _Grp_hidden_marginSellFlg = regMatch.Groups[LocalStrings.Text163()].Value;
 			var _Grp_hidden_findusi_sell_flg = regMatch.Groups[LocalStrings.Text181()].Value;
 			var _Grp_hidden_miitatuFlg = regMatch.Groups[LocalStrings.Text182()].Value;
-			string _Grp_marginSellEndDay = "";
 
 			// The margin end date is two calendar days after the local date, for example the 10th
 			// gives the 12th; weekends and holidays are not skipped.
-			var dt = DateTime.Now;
-			dt = dt.AddDays(2);
-			_Grp_marginSellEndDay = System.Web.HttpUtility.UrlEncode(dt.ToString("yyyyMMdd"));
+			var _Grp_marginSellEndDay = System.Web.HttpUtility.UrlEncode(DateTime.Now.AddDays(2).ToString("yyyyMMdd"));
 
 			// Uses sellQuantity directly; tryOrderMax has no effect for this broker.
 			var postParm = string.Format(ST_SBI_GEN_MORE_ORDER2,
