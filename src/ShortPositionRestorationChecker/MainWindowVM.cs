@@ -391,7 +391,7 @@ namespace ShortPositionRestorationChecker
             }
 
             // ログイン成功しているか
-            bool[] IsLogin = new bool[3];
+            bool[] IsLogin = new bool[accessUtils.Length];
             // Logs in to all brokers in parallel; a result of 0 counts as success. Each index is
             // written by one iteration only.
             Parallel.For(0, accessUtils.Length, (i) =>
